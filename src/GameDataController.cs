@@ -163,7 +163,6 @@ public class GameDataController : CommonController {
     /// <param name="response">Response.</param>
     public void CallBackSevensSetRankList(IDictionary response)
     {
-        StartCoroutine("CreateOtherUserTexture");
         if ("ok" == response["status"].ToString())
         {
             List<object> ret = response["value"] as List<object>;
@@ -204,6 +203,8 @@ public class GameDataController : CommonController {
         else {
             sevensState = NATIVE_STATE.ERROR;
         }
+        // ランキングの書き換えが済んでから読み込む(読み込み中に書き換えると列挙が壊れる)
+        StartCoroutine("CreateOtherUserTexture");
 
         Debug.Log("state:" + sevensState);
     }
@@ -278,7 +279,6 @@ public class GameDataController : CommonController {
     public void CallBackSetRankListProgress(IDictionary response)
     {
         Debug.Log("list progress callback status:" + response["status"].ToString());
-        StartCoroutine("CreateOtherUserTexture");
         if ("NG" != response["status"].ToString())
         {
             List<object> ret = response["prog"] as List<object>;
@@ -310,6 +310,7 @@ public class GameDataController : CommonController {
         else {
             sevensState = NATIVE_STATE.ERROR;
         }
+        StartCoroutine("CreateOtherUserTexture");
     }
 
     /// <summary>

@@ -573,7 +573,7 @@ public class GameManageController : CommonController {
 
 	public void BackSelectScene(){
 		StopCoroutine("CoroutineMonitorTalkTime");
-		smc.BlackFadeOut(SceneManageController.SCENE_NO.SELECT);
+		smc.BlackFadeOut(GDConst.SCENE_CODE.SELECT);
 	}
 
 	public void StartRewardAdMovie(){
@@ -617,6 +617,21 @@ public class GameManageController : CommonController {
 			TimeSpan delta = (DateTime.Now - startTime);
 			talkTime.GetComponent<UILabel>().text = delta.Minutes.ToString("D2") + ":" + delta.Seconds.ToString("D2");
 	    }
+	}
+
+	//シェイクカメラ ゲーム画面を少し揺らして元の位置に戻す
+	void ShakeCamera(){
+		StopCoroutine("CoroutineShakeCamera");
+		rootView.transform.localPosition = new Vector3(0f, 0f, 0f);
+		StartCoroutine("CoroutineShakeCamera", 0.3f);
+	}
+
+	private IEnumerator CoroutineShakeCamera(float t) {
+		for (float time = 0f; time < t; time += Time.deltaTime) {
+			rootView.transform.localPosition = new Vector3(UnityEngine.Random.Range(-10f, 10f), UnityEngine.Random.Range(-10f, 10f), 0f);
+			yield return null;
+		}
+		rootView.transform.localPosition = new Vector3(0f, 0f, 0f);
 	}
 
 	#endregion
