@@ -150,7 +150,7 @@ public class TitleManageController : CommonController {
 	}
 
 	//接続落ちポップアップの生成
-	public void CreatePopupConnectError(){
+	public void CreatePopupConnectError(int conType = 1){
 
 		//既にエラーが表示されている場合は抜ける
 		if(null != GameObject.Find("ConnectError")){
@@ -168,7 +168,7 @@ public class TitleManageController : CommonController {
 		popupObj.transform.localPosition = new Vector3 (0f, 0f, 0f);
 
 		//再接続ボタンの暗号化時ハッシュ再作成タイプを送る
-		popupObj.transform.FindChild("Popup/ReConnectBtn").gameObject.GetComponent<CommonReConnectBtnView>().Init(1);
+		popupObj.transform.FindChild("Popup/ReConnectBtn").gameObject.GetComponent<CommonReConnectBtnView>().Init(conType);
 		//閉じるボタンを非表示にする
 		popupObj.transform.FindChild("Popup/CloseBtn").gameObject.SetActive(false);
 	}
@@ -208,6 +208,22 @@ public class TitleManageController : CommonController {
 
 	//セブンぽからユーザデータ取得
 	public void GetUserInfoFromSevens(){
+
+		HttpManageController.GetInstance().SevensGetUserInfo(gdc.userData.userId.ToString(),new HttpManageController.Receiver(CallBackSevensUserInfoSuccess),()=>CreatePopupConnectError(5));
+	}
+
+	//セブンぽからユーザデータ取得成功時のコールバック(名前・性別・アイコンを反映)
+	public void CallBackSevensUserInfoSuccess(IDictionary response){
+
+		List<object> users = response["value"] as List<object>;
+		if("ok" != response["status"].ToString() || null == users || 0 == users.Count || !(users[0] is Dictionary<string, object>)){
+			return;
+		}
+		Dictionary<string, object> data = (Dictionary<string, object>)users[0];
+		gdc.userData.userName = data["name"].ToString();
+		gdc.userData.sex = int.Parse(data["sex"].ToString());
+		gdc.userData.iconStr = data["thumbnail_img_path"].ToString();
+		DebugDataUpdate();
 	}
 
 	//契約書の同意が完了した時の処理

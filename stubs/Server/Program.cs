@@ -13,7 +13,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var seedPath = builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
 var seed = JsonNode.Parse(File.ReadAllText(seedPath))!;
-var terms = seed["terms"]?.GetValue<string>() ?? "";
+var terms = seed["terms"]?.GetValue<string>(); // a seed without terms answers 404 for them
 var users = new Dictionary<int, User>();
 foreach (var u in seed["users"]!.AsArray())
 {
@@ -125,7 +125,8 @@ app.MapPost("/controllers/{name}.php", async (string name, HttpRequest req) =>
                     return PortalOk(false);
                 return PortalOk(me.Friends.Where(users.ContainsKey).Select(f => Profile(users[f])).ToList());
             case "common_get_text":
-                return form["get_type"].ToString() == "accept_use_policy" ? PortalOk(terms) : PortalNg();
+                if (form["get_type"].ToString() != "accept_use_policy") return PortalNg();
+                return terms == null ? Results.NotFound() : PortalOk(terms);
             default:
                 return Results.NotFound();
         }

@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>SaveLoadManageController on the stand-in engine: what it saves comes back on a new load.</summary>
-public class SaveLoadTests
+/// <summary>The data controllers in this process on the stand-in engine (one class: the engine's state is shared).</summary>
+public class DataControllerTests
 {
     static GameDataController Load(string saveDir)
     {
@@ -17,6 +17,7 @@ public class SaveLoadTests
         data.SetActive(false);
         data.AddComponent<GameDataController>();
         data.AddComponent<SaveLoadManageController>();
+        data.AddComponent<HttpManageController>();
         Player.ActivateTogether(data);
         return data.GetComponent<GameDataController>();
     }
@@ -58,5 +59,22 @@ public class SaveLoadTests
         Assert.Equal(1, loaded.GetStageProgressClearCount());
         Assert.Equal(0.25f, loaded.etcData.volBgm);
         Assert.Equal(0.5f, loaded.etcData.volSe);
+    }
+
+    [Fact]
+    public void GetUserInitInfoAnswersTheUsersProgress()
+    {
+        using (var web = new WebStandIn())
+        {
+            Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + web.Port);
+            GameDataController gdc = Load(Directory.CreateTempSubdirectory().FullName);
+            gdc.userData.InitUserData(3);
+            System.Collections.IDictionary answer = null;
+            HttpManageController.GetInstance().GetUserInitInfo(r => answer = r);
+            for (int i = 0; i < 600 && answer == null; i++) { Player.Frame(); System.Threading.Thread.Sleep(16); }
+            Assert.Equal("OK", answer["status"]);
+            Assert.Equal(3L, answer["user_id"]);
+            Assert.Equal(3L, answer["stage_id"]);
+        }
     }
 }
