@@ -18,6 +18,12 @@ public static class GameStart
 
     public static void Main()
     {
+        BuildFirstScene();
+        Player.Run(Console.In);
+    }
+
+    public static void BuildFirstScene()
+    {
         GameObject uiRoot = Build("UI Root", null);
         GameObject container = Build("Container", uiRoot.transform);
         Build("AdPanel", container.transform).SetActive(true);
@@ -35,6 +41,5 @@ public static class GameStart
             Build("AdfurikunUtility", null, typeof(AdfurikunUtility)),
             Build("AdfurikunMovieRewardUtility", null, typeof(AdfurikunMovieRewardUtility)),
             Build("GoogleAnalyticsV4", null, typeof(GoogleAnalyticsV4)));
-        Player.Run(Console.In);
     }
 }
