@@ -30,7 +30,7 @@ public class SelectTests
                 "tap CharaSelectIphone_01", "wait 0.5", "tap SelectCharaConfirm/Popup/ReturnBtn", "wait 2", "show Container"));
             string cells = Phone.Shown(output, 0);
             Assert.Matches("CharaSelectIphone_01 sprite=phone_bg\\s+ProfileBg\\s+Stage \"STAGE 1\"\\s+Name \"\\S+\"\\s+Difficulty \"★\"\\s+Panel\\s+CharaSprite sprite=chara_01", cells);
-            Assert.Contains("CharaSelectIphone_04 sprite=phone_bg color=(0.78,0.00,0.05)", cells);
+            Assert.Contains("CharaSelectIphone_04 @(0,-900) sprite=phone_bg color=(0.78,0.00,0.05)", cells);
             Assert.DoesNotContain("Loading", cells);
             Assert.DoesNotContain("Clear", cells);
             Assert.Contains("[speaker] plays select_stage looped at volume 0.90", output);
