@@ -7,12 +7,12 @@ using UnityEngine;
 
 public class AdfurikunBannerAd
 {
-    public enum AndroidTransition { TRANSITION_TYPE_NONE, TRANSITION_TYPE_RANDOM }
+    public enum AndroidTransition { TRANSITION_TYPE_RANDOM }
 }
 
 public class AdfurikunUtility : MonoBehaviour
 {
-    public enum AdSize { ADSIZE_320x50, ADSIZE_300x250 }
+    public enum AdSize { ADSIZE_320x50 }
 
     public float androidDensity = 2.0f;
 

@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z = 0f) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
@@ -65,7 +64,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Player.Print("log", message); }
-        public static void LogWarning(object message) { Player.Print("warning", message); }
         public static void LogError(object message) { Player.Print("error", message); }
     }
 
@@ -139,7 +137,6 @@ namespace UnityEngine
             string v;
             return Prefs.TryGetValue(key, out v) ? v : defaultValue;
         }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteAll() { Prefs.Clear(); }
         public static void Save()
         {
@@ -160,7 +157,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o is Object && this == (Object)o; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name; }
@@ -313,7 +309,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform Find(string path) { return FindChild(path); }
     }
 
     public class Behaviour : Component
@@ -446,7 +441,6 @@ namespace UnityEngine
         internal static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool _done;
         string _error;
-        byte[] _bytes;
 
         public WWW(string url)
         {
@@ -456,7 +450,7 @@ namespace UnityEngine
                 {
                     HttpResponseMessage res = await http.GetAsync(url);
                     if (!res.IsSuccessStatusCode) _error = (int)res.StatusCode + " " + res.ReasonPhrase;
-                    else _bytes = await res.Content.ReadAsByteArrayAsync();
+                    else await res.Content.ReadAsByteArrayAsync();
                 }
                 catch (Exception e) { _error = e.Message; }
                 _done = true;
@@ -464,7 +458,6 @@ namespace UnityEngine
         }
         public bool isDone { get { return _done; } }
         public string error { get { return _done ? _error : null; } }
-        public byte[] bytes { get { return _bytes; } }
         public Texture2D textureNonReadable { get { return new Texture2D { name = "texture" }; } }
     }
 }
