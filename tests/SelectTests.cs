@@ -5,23 +5,14 @@ using Xunit;
 /// <summary>The stage select scene's jobs, run through the start with the web stand-in.</summary>
 public class SelectTests
 {
-    static readonly string[] GuestIn = { "wait 3", "tap GuestBtn", "wait 0.5", "tap AgreeBtn", "wait 3" };
-    static readonly string[] MemberIn = { "wait 3", "tap StartBtn", "wait 0.5", "tap AgreeBtn", "wait 5" };
-
-    static string[] Then(string[] start, params string[] commands)
-    {
-        string[] all = new string[start.Length + commands.Length];
-        start.CopyTo(all, 0);
-        commands.CopyTo(all, start.Length);
-        return all;
-    }
+    static string[] Then(string[] start, params string[] commands) { return Stage.Of(start, commands); }
 
     [Fact]
     public void StageCellsConfirmAndPlayOrRefuse()
     {
         using (var web = new WebStandIn())
         {
-            string output = Phone.Play(web.Port, Phone.NewSaveDir(), null, Then(GuestIn, "show Container",
+            string output = Phone.Play(web.Port, Phone.NewSaveDir(), null, Then(Stage.GuestIn, "show Container",
                 "tap CharaSelectIphone_01", "wait 0.5", "show SelectCharaConfirm", "tap SelectCharaConfirm/Popup/CloseBtn", "wait 0.5",
                 "tap CharaSelectIphone_02", "wait 0.5", "show SelectCharaConfirm", "tap SelectCharaConfirm/Popup/ReturnBtn", "wait 0.5",
                 "show PopupCanNotPlay", "tap PopupCanNotPlay/Popup/CloseBtn", "tap SelectCharaConfirm/Popup/CloseBtn", "wait 0.5",
@@ -54,7 +45,7 @@ public class SelectTests
         using (var web = new WebStandIn())
         {
             string save = Phone.NewSaveDir();
-            string output = Phone.Play(web.Port, save, null, Then(GuestIn,
+            string output = Phone.Play(web.Port, save, null, Then(Stage.GuestIn,
                 "tap RankingBtn", "wait 0.5", "show SelectRankingList",
                 "tap SelectRankingList/Popup/RankScroll/Grid/RankProfileGuest_2", "wait 0.3", "show PopupInstallConfirm",
                 "tap PopupInstallConfirm/Popup/InstallBtn", "wait 0.3", "tap PopupInstallConfirm/Popup/CloseBtn",
@@ -95,7 +86,7 @@ public class SelectTests
     {
         using (var web = new WebStandIn())
         {
-            string output = Phone.Play(web.Port, Phone.NewSaveDir(), "3", Then(MemberIn,
+            string output = Phone.Play(web.Port, Phone.NewSaveDir(), "3", Then(Stage.MemberIn,
                 "tap RankingBtn", "wait 1.5", "show SelectRankingList",
                 "tap SelectRankingList/Popup/RankScroll/Grid/RankProfile_2", "wait 0.3", "show PopupInstallConfirm",
                 "tap PopupInstallConfirm/Popup/CloseBtn", "tap SelectRankingList/Popup/CloseBtn", "wait 0.5",
