@@ -450,7 +450,6 @@ namespace UnityEngine
                 {
                     HttpResponseMessage res = await http.GetAsync(url);
                     if (!res.IsSuccessStatusCode) _error = (int)res.StatusCode + " " + res.ReasonPhrase;
-                    else await res.Content.ReadAsByteArrayAsync();
                 }
                 catch (Exception e) { _error = e.Message; }
                 _done = true;
