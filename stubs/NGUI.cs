@@ -62,6 +62,7 @@ public class UIPanel : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
     public float cellHeight = 100f;
+    void Start() { Reposition(); }
     public void Reposition()
     {
         for (int i = 0; i < transform.childCount; i++)
@@ -77,7 +78,7 @@ public class UIScrollView : MonoBehaviour
     public void ResetPosition() { }
 }
 
-/// <summary>CenterOn centres a child and calls onCenter; enabling it again re-centres on the last one.</summary>
+/// <summary>CenterOn centres a child and calls onCenter; enabling it again centres on the child nearest the centre.</summary>
 public class UICenterOnChild : MonoBehaviour
 {
     public delegate void OnCenterCallback(GameObject centeredObject);
@@ -86,7 +87,12 @@ public class UICenterOnChild : MonoBehaviour
 
     void OnEnable()
     {
-        if (centeredObject != null) CenterOn(centeredObject.transform);
+        Transform nearest = null;
+        foreach (Transform child in transform)
+            if (child.gameObject.activeInHierarchy && (nearest == null
+                || System.Math.Abs(child.localPosition.y + transform.localPosition.y) < System.Math.Abs(nearest.localPosition.y + transform.localPosition.y)))
+                nearest = child;
+        if (nearest != null) CenterOn(nearest);
     }
     public void CenterOn(Transform target)
     {

@@ -36,9 +36,9 @@ public class GameStageOneTests
             string save = Phone.NewSaveDir();
             string output = Phone.Play(web.Port, save, null, Stage.Of(Stage.GuestIn, Stage.Open(1), new[] {
                 "show SceneGame", "tap BtnSend", "tap Wrap/SelectMsg_0", "tap BtnSend", "tap InputBg", "wait 0.7", "show BackGround",
-                "tap CloseBoard", "wait 0.7", "show MainContents", "tap Wrap/SelectMsg_2", "drag Wrap/SelectMsg_2", "wait 0.2", "show InputBg",
-                "doubletap Wrap/SelectMsg_2", "wait 6", "show SceneGame" },
-                Stage.Send(1, 6), new[] { "show SceneGame" }, Stage.Send(2, 6), Stage.Send(3, 7),
+                "tap CloseBoard", "wait 0.7", "show MainContents", "drag Wrap/SelectMsg_2", "wait 0.2", "show InputBg",
+                "doubletap Wrap/SelectMsg_2", "wait 6", "show SceneGame", "doubletap Wrap/SelectMsg_1", "wait 6", "show SceneGame" },
+                Stage.Send(2, 6), Stage.Send(3, 7),
                 new[] { "show GameClearScreen", "tap GameClearScreen/Popup/ReturnBtn", "wait 2.5", "show selectScroll", "pause" }));
             string start = Phone.Shown(output, 0);
             Assert.Matches("Stage \"STAGE 1\"\\s+LifePoint(\\s+\\d sprite=icon_life color=\\(0.94,0.40,0.57\\)){5}\\s+ProgressCurrent \"0\"\\s+ProgressMax \"/ 3\"", start);

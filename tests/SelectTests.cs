@@ -58,7 +58,8 @@ public class SelectTests
             string ranking = Phone.Shown(output, 0);
             Assert.Contains("Title \"最近のプレイユーザー\"", ranking);
             Assert.Matches("MyProfile\\s+IconBg sprite=icon_bg\\s+Icon sprite=chara_none\\s+Name \"ゲストユーザ\"\\s+Stage \"未クリア\"", ranking);
-            Assert.Matches("RankProfileGuest_0 sprite=rank_bg\\s+IconBg sprite=icon_bg\\s+Icon texture\\s+Name \"\\S+ \\S+\"( color=\\S+)?\\s+SexIcon sprite=icon_\\w+ color=\\S+\\s+Stage \"未プレイ\" color=\\(0.50,0.50,0.50\\)\\s+AddressIcon sprite=icon_address\\s+Label \"\\S+\"", ranking);
+            Assert.Matches("RankProfileGuest_0( @\\S+)? sprite=rank_bg\\s+IconBg sprite=icon_bg\\s+Icon texture\\s+Name \"\\S+ \\S+\"( color=\\S+)?\\s+SexIcon sprite=icon_\\w+ color=\\S+\\s+Stage \"未プレイ\" color=\\(0.50,0.50,0.50\\)\\s+AddressIcon sprite=icon_address\\s+Label \"\\S+\"", ranking);
+            Assert.Matches("RankProfileGuest_\\d @\\(0,-160\\) sprite=rank_bg", ranking);
             Assert.Contains("STAGE 3", ranking);
             Assert.DoesNotContain("位", ranking);
             Assert.Contains("InstallBtn", Phone.Shown(output, 1));
