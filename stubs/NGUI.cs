@@ -83,7 +83,6 @@ public class UICenterOnChild : MonoBehaviour
 {
     public delegate void OnCenterCallback(GameObject centeredObject);
     public OnCenterCallback onCenter;
-    public GameObject centeredObject;
 
     void OnEnable()
     {
@@ -96,9 +95,8 @@ public class UICenterOnChild : MonoBehaviour
     }
     public void CenterOn(Transform target)
     {
-        centeredObject = target.gameObject;
         transform.localPosition = new Vector3(0f, -target.localPosition.y, 0f);
-        if (onCenter != null) onCenter(centeredObject);
+        if (onCenter != null) onCenter(target.gameObject);
     }
 }
 
