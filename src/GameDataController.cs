@@ -377,6 +377,7 @@ public class GameDataController : CommonController {
                 otherTextureList.Add (tmp.userId, www.textureNonReadable);
 				Destroy (www.textureNonReadable);
             }
+            www.Dispose();
         }
     }
 

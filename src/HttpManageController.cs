@@ -121,7 +121,7 @@ public class HttpManageController : MonoBehaviour
     public bool GetUserInitInfo(Receiver receiver)
 	{
 		Dictionary<string, string> data = new Dictionary<string, string>();
-		string url = "http://api.game-server.example/orepachi/public/" + getMyProgress;
+		string url = "https://api.game-server.example/orepachi/public/" + getMyProgress;
 
 		Send(url, data, receiver, 10, null);
 
@@ -139,7 +139,7 @@ public class HttpManageController : MonoBehaviour
         data.Add("sex", sex.ToString());
         data.Add("progress", stageId.ToString());
 		Debug.Log("Set User Progress ");
-		string url = "http://api.game-server.example/orepachi/public/" + setMyProgress;
+		string url = "https://api.game-server.example/orepachi/public/" + setMyProgress;
 		Send(url, data, receiver, 10, null);
 
         return true;
@@ -153,7 +153,7 @@ public class HttpManageController : MonoBehaviour
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         Debug.Log("Set User Active Time ");
-        string url = "http://api.game-server.example/orepachi/public/" + setMyActiveTime;
+        string url = "https://api.game-server.example/orepachi/public/" + setMyActiveTime;
         Send(url, data, receiver, 10, null);
 
         return true;
@@ -178,7 +178,7 @@ public class HttpManageController : MonoBehaviour
 
         data.Add("other_user_id", str_id);
 
-        string url = "http://api.game-server.example/orepachi/public/" + getProgressList;
+        string url = "https://api.game-server.example/orepachi/public/" + getProgressList;
 		Send(url, data, receiver, 10, null);
 
 		return true;
@@ -193,7 +193,7 @@ public class HttpManageController : MonoBehaviour
         Dictionary<string, string> data = new Dictionary<string, string>();
         data.Add("rand_cnt", randCnt.ToString());
 
-        string url = "http://api.game-server.example/orepachi/public/" + getProgressListRand;
+        string url = "https://api.game-server.example/orepachi/public/" + getProgressListRand;
         Send(url, data, receiver, 10, errRecv);
 
         return true;
@@ -206,7 +206,7 @@ public class HttpManageController : MonoBehaviour
 
         IDictionary responseData = new Dictionary<string, object>();
 
-        if (responseHash.Contains("status"))
+        if (responseHash != null && responseHash.Contains("status"))
         {
             responseData.Add("status", responseHash["status"].ToString());
 
@@ -240,7 +240,7 @@ public class HttpManageController : MonoBehaviour
 
         IDictionary responseData = new Dictionary<string, object>();
 
-        if (responseHash.Contains("status"))
+        if (responseHash != null && responseHash.Contains("status"))
         {
             responseData.Add("status", responseHash["status"].ToString());
 
@@ -257,7 +257,7 @@ public class HttpManageController : MonoBehaviour
             }
         }
         else {
-            responseData.Add("status", "NG");
+            responseData.Add("status", "ng");
         }
 
         if (receiver != null)

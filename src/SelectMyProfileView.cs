@@ -83,6 +83,7 @@ public class SelectMyProfileView : MonoBehaviour
 
 				Destroy(www.textureNonReadable);
 			}
+			www.Dispose();
 
 			transform.FindChild("Name").gameObject.GetComponent<UILabel>().text = userData.userName;
 

@@ -397,6 +397,11 @@ public class TitleManageController : CommonController {
 		//同意しなかった場合はエラー画面を表示する
 		}else{
 
+			//loadingを削除する
+			if(null != loadingObj){
+				Destroy(loadingObj);
+			}
+
 			//エラー画面表示
 			GameObject popupObj = cf.CreateLoginFailedPopup();
 			popupObj.transform.parent = rootView.transform;

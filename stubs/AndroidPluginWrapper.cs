@@ -1,6 +1,7 @@
 // Plain stand-in for the native portal plugin (AndroidPluginWrapper), the portal app's sign-in.
 // It answers by SendMessage to the object and method it is given, on a later frame:
-// AgreeObbeLor "True", CheckObbeLor the signed-in user id from the setting GAME_PORTAL_USER
+// AgreeObbeLor the user's answer to the terms from the setting GAME_PORTAL_AGREE ("True" by
+// default, or "False"), CheckObbeLor the signed-in user id from the setting GAME_PORTAL_USER
 // ("0", no one signed in, by default), DispUserDetailSevensChannel "False".
 using System;
 using UnityEngine;
@@ -21,7 +22,11 @@ public class AndroidPluginWrapper : MonoBehaviour
         Player.Later(() => receiver.SendMessage(method, value));
     }
 
-    public void AgreeObbeLor(GameObject receiver, string method) { Answer(receiver, method, "True"); }
+    public void AgreeObbeLor(GameObject receiver, string method)
+    {
+        string agree = Environment.GetEnvironmentVariable("GAME_PORTAL_AGREE");
+        Answer(receiver, method, string.IsNullOrEmpty(agree) ? "True" : agree);
+    }
 
     public void CheckObbeLor(GameObject receiver, string method)
     {

@@ -436,7 +436,7 @@ namespace UnityEngine
     }
 
     /// <summary>A GET over HttpClient (which takes HTTP_PROXY from the environment).</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         internal static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool _done;
@@ -458,5 +458,7 @@ namespace UnityEngine
         public bool isDone { get { return _done; } }
         public string error { get { return _done ? _error : null; } }
         public Texture2D textureNonReadable { get { return new Texture2D { name = "texture" }; } }
+        /// <summary>Unity frees the download's native buffers here; the stand-in holds none.</summary>
+        public void Dispose() { }
     }
 }

@@ -14,6 +14,8 @@ public sealed class FirstScene : IDisposable
     public FirstScene()
     {
         Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Web.Port);
+        Environment.SetEnvironmentVariable("HTTPS_PROXY", "http://127.0.0.1:" + Web.Port);
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", Phone.StandInCertificate);
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Phone.NewSaveDir());
         GameStart.BuildFirstScene();
         Until(() => GameObject.Find("UserGuest") != null);

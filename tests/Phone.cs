@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 
 /// <summary>The web stand-in, started on 127.0.0.1 the way ./play starts it.</summary>
 public sealed class WebStandIn : IDisposable
@@ -49,7 +54,56 @@ public sealed class WebStandIn : IDisposable
     public void Dispose() { Stop(); }
 }
 
-/// <summary>The game as the README's start runs it: commands on standard input, HTTP_PROXY at the stand-in.</summary>
+/// <summary>A web server that answers every request with the same HTML page and status 200, as an
+/// error or maintenance page does; over HTTPS too, in a CONNECT tunnel with the stand-in's certificate.</summary>
+public sealed class HtmlPage : IDisposable
+{
+    public readonly int Port;
+    readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+    static readonly X509Certificate2 Certificate =
+        X509Certificate2.CreateFromPemFile(Phone.StandInCertificate, Path.ChangeExtension(Phone.StandInCertificate, ".key"));
+
+    public HtmlPage()
+    {
+        _listener.Start();
+        Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
+        Task.Run(async () => { while (true) _ = Answer(await _listener.AcceptTcpClientAsync()); });
+    }
+
+    static async Task Answer(TcpClient client)
+    {
+        using (client)
+        {
+            Stream s = client.GetStream();
+            string head = await Head(s);
+            if (head.StartsWith("CONNECT "))
+            {
+                await s.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n"));
+                var tls = new SslStream(s);
+                await tls.AuthenticateAsServerAsync(Certificate);
+                s = tls;
+                head = await Head(s);
+            }
+            Match length = Regex.Match(head, @"Content-Length: *(\d+)", RegexOptions.IgnoreCase);
+            await s.ReadExactlyAsync(new byte[length.Success ? int.Parse(length.Groups[1].Value) : 0]);
+            byte[] page = Encoding.ASCII.GetBytes("<html><body>Service Unavailable</body></html>");
+            await s.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/html\r\nContent-Length: " + page.Length + "\r\nConnection: close\r\n\r\n"));
+            await s.WriteAsync(page);
+        }
+    }
+
+    static async Task<string> Head(Stream s)
+    {
+        var head = new StringBuilder();
+        var b = new byte[1];
+        while (!head.ToString().EndsWith("\r\n\r\n") && await s.ReadAsync(b) == 1) head.Append((char)b[0]);
+        return head.ToString();
+    }
+
+    public void Dispose() { _listener.Stop(); }
+}
+
+/// <summary>The game as the README's start runs it: commands on standard input, HTTP_PROXY and HTTPS_PROXY at the stand-in.</summary>
 public sealed class Phone : IDisposable
 {
     public static readonly string Root = FindRoot();
@@ -69,18 +123,23 @@ public sealed class Phone : IDisposable
         return Path.Combine(Root, project, "bin", config, "net10.0", dll);
     }
 
+    /// <summary>The web stand-in's certificate, which the start has the game trust.</summary>
+    public static readonly string StandInCertificate = Path.Combine(Root, "stubs/Server/standin.crt");
+
     public static string NewSaveDir() { return Directory.CreateTempSubdirectory("save").FullName; }
 
-    public Phone(int port, string saveDir, string portalUser = null)
+    public Phone(int port, string saveDir, string portalUser = null, IDictionary<string, string> settings = null)
     {
         var psi = new ProcessStartInfo("dotnet", Built("", "Game.dll"))
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             StandardOutputEncoding = Encoding.UTF8,
         };
-        psi.Environment["HTTP_PROXY"] = "http://127.0.0.1:" + port;
+        psi.Environment["HTTP_PROXY"] = psi.Environment["HTTPS_PROXY"] = "http://127.0.0.1:" + port;
+        psi.Environment["SSL_CERT_FILE"] = StandInCertificate;
         psi.Environment["GAME_SAVE_DIR"] = saveDir;
         psi.Environment["GAME_PORTAL_USER"] = portalUser ?? "";
+        foreach (var setting in settings ?? new Dictionary<string, string>()) psi.Environment[setting.Key] = setting.Value;
         _game = Process.Start(psi);
         _game.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.AppendLine(e.Data); };
         _game.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.AppendLine("stderr: " + e.Data); };

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -92,8 +93,29 @@ public class TitleTests
             Assert.DoesNotContain("CloseBtn", Phone.Shown(output));
             Assert.Contains("Unity send message agreement :true", output);
 
-            output = Phone.Play(web.Port, Phone.NewSaveDir(), null, "wait 3", "send TitleManageController UnitySendMessageAgreement False", "wait 0.5", "show SceneTitle");
+            using (var phone = new Phone(web.Port, Phone.NewSaveDir(), "3", new Dictionary<string, string> { { "GAME_PORTAL_AGREE", "False" } }))
+                output = phone.Finish("wait 3", "tap StartBtn", "wait 0.5", "tap AgreeBtn", "wait 2", "show Container");
             Assert.Contains("PopupLoginFailedConfirm", Phone.Shown(output));
+            Assert.DoesNotContain("Loading", Phone.Shown(output));
+        }
+    }
+
+    [Fact]
+    public void AnswersThatAreNotJsonBringTheConnectError()
+    {
+        using (var web = new WebStandIn())
+        using (var page = new HtmlPage())
+        {
+            string member = Phone.NewSaveDir();
+            Phone.Play(web.Port, member, "3", Stage.MemberIn);
+            var gameApiDown = new Dictionary<string, string> { { "HTTPS_PROXY", "http://127.0.0.1:" + page.Port } };
+            var portalDown = new Dictionary<string, string> { { "HTTP_PROXY", "http://127.0.0.1:" + page.Port } };
+            foreach (var (save, settings) in new[] { (Phone.NewSaveDir(), gameApiDown), (member, portalDown) })
+                using (var phone = new Phone(web.Port, save, "3", settings))
+                {
+                    string output = phone.Finish("wait 3", "show SceneTitle");
+                    Assert.Contains("ConnectError", Phone.Shown(output));
+                }
         }
     }
 

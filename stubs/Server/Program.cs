@@ -1,13 +1,21 @@
 // Stand-in for the game's API server (api.game-server.example/orepachi/...) and the social
 // portal's API (game.social-platform.example/controllers/*.php). It is NOT either real server:
 // it keeps a few seed users in memory and answers only the calls the game makes. The game reaches
-// it through HTTP_PROXY, so requests arrive in absolute form and are routed by their path.
+// it through HTTP_PROXY, so requests arrive in absolute form and are routed by their path, and
+// through HTTPS_PROXY: a CONNECT opens a tunnel in which TLS runs with the stand-in's own
+// certificate (standin.crt, for api.game-server.example alone, which the start trusts through
+// SSL_CERT_FILE). The game's API answers only over that TLS.
+using System.Buffers;
 using System.IO.Compression;
+using System.IO.Pipelines;
+using System.Net.Security;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http.Features;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
@@ -25,12 +33,39 @@ foreach (var u in seed["users"]!.AsArray())
 var gate = new object();
 var json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 var png = BlankPng();
+var cert = X509Certificate2.CreateFromPemFile(Path.Combine(AppContext.BaseDirectory, "standin.crt"), Path.Combine(AppContext.BaseDirectory, "standin.key"));
+builder.WebHost.ConfigureKestrel(k => k.ConfigureEndpointDefaults(lo => lo.Use(next => async conn =>
+{
+    // A connection that begins with CONNECT becomes a TLS tunnel; any other goes on as it came.
+    var input = conn.Transport.Input;
+    var buf = (await input.ReadAsync()).Buffer;
+    var head = Encoding.Latin1.GetString(buf.ToArray());
+    while (head.StartsWith("CONNECT ") && !head.Contains("\r\n\r\n"))
+    {
+        input.AdvanceTo(buf.Start, buf.End);
+        buf = (await input.ReadAsync()).Buffer;
+        head = Encoding.Latin1.GetString(buf.ToArray());
+    }
+    if (!head.StartsWith("CONNECT "))
+    {
+        input.AdvanceTo(buf.Start);
+        await next(conn);
+        return;
+    }
+    input.AdvanceTo(buf.GetPosition(head.IndexOf("\r\n\r\n") + 4));
+    await conn.Transport.Output.WriteAsync("HTTP/1.1 200 Connection Established\r\n\r\n"u8.ToArray());
+    var tls = new SslStream(new Tunnel(input.AsStream(), conn.Transport.Output.AsStream()));
+    await tls.AuthenticateAsServerAsync(cert);
+    conn.Features.Set<ITlsConnectionFeature>(new TlsConnectionFeature());
+    conn.Transport = new Duplex(PipeReader.Create(tls), PipeWriter.Create(tls));
+    await next(conn);
+})));
 
 var app = builder.Build();
 app.Use(async (ctx, next) =>
 {
     await next();
-    Console.WriteLine($"{ctx.Request.Method} {ctx.Request.Host}{ctx.Request.Path} -> {ctx.Response.StatusCode}");
+    Console.WriteLine($"{ctx.Request.Method} {ctx.Request.Scheme}://{ctx.Request.Host}{ctx.Request.Path} -> {ctx.Response.StatusCode}");
 });
 app.Lifetime.ApplicationStarted.Register(() =>
     Console.WriteLine($"stand-in server ready on {string.Join(",", app.Urls)} with {users.Count} users"));
@@ -61,6 +96,7 @@ List<int>? Ids(string? s)
 // Game API: form field "data" holds a JSON object of strings with user_id and (usually) login_hash.
 app.MapPost("/orepachi/public/user/{name}", async (string name, HttpRequest req) =>
 {
+    if (!req.IsHttps) return Results.StatusCode(403);
     var form = await req.ReadFormAsync();
     Dictionary<string, string> d;
     try
@@ -170,6 +206,26 @@ static uint Crc32(byte[] data)
         for (var k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
     }
     return ~c;
+}
+
+record Duplex(PipeReader Input, PipeWriter Output) : IDuplexPipe;
+
+/// <summary>The tunnel's two pipes as one stream, for SslStream.</summary>
+class Tunnel(Stream input, Stream output) : Stream
+{
+    public override bool CanRead => true;
+    public override bool CanWrite => true;
+    public override bool CanSeek => false;
+    public override long Length => throw new NotSupportedException();
+    public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+    public override int Read(byte[] b, int o, int c) => input.Read(b, o, c);
+    public override ValueTask<int> ReadAsync(Memory<byte> b, CancellationToken t = default) => input.ReadAsync(b, t);
+    public override void Write(byte[] b, int o, int c) => output.Write(b, o, c);
+    public override ValueTask WriteAsync(ReadOnlyMemory<byte> b, CancellationToken t = default) => output.WriteAsync(b, t);
+    public override void Flush() => output.Flush();
+    public override Task FlushAsync(CancellationToken t) => output.FlushAsync(t);
+    public override long Seek(long o, SeekOrigin s) => throw new NotSupportedException();
+    public override void SetLength(long v) => throw new NotSupportedException();
 }
 
 class User(int id, string name, int sex, string area1, string area2, List<int> friends)
