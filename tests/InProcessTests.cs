@@ -2,9 +2,23 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+
+/// <summary>Has this process trust the stand-in's certificate, as the start has the game do. OpenSSL reads
+/// SSL_CERT_FILE from the process's own environment, which Environment.SetEnvironmentVariable leaves as
+/// it is on Linux, and only once, so it is set when the tests are loaded.</summary>
+static class StandInTrust
+{
+    [DllImport("libc")]
+    static extern int setenv(string name, string value, int overwrite);
+
+    [ModuleInitializer]
+    internal static void Set() { setenv("SSL_CERT_FILE", Phone.StandInCertificate, 1); }
+}
 
 /// <summary>The first scene built in this process as the start builds it, with the web stand-in.</summary>
 public sealed class FirstScene : IDisposable
@@ -15,7 +29,6 @@ public sealed class FirstScene : IDisposable
     {
         Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Web.Port);
         Environment.SetEnvironmentVariable("HTTPS_PROXY", "http://127.0.0.1:" + Web.Port);
-        Environment.SetEnvironmentVariable("SSL_CERT_FILE", Phone.StandInCertificate);
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Phone.NewSaveDir());
         GameStart.BuildFirstScene();
         Until(() => GameObject.Find("UserGuest") != null);
