@@ -31,7 +31,7 @@ public class GameManageController : CommonController {
 	/// Order ids already answered correctly; RecreateSelectMsg leaves these out of the rebuilt
 	/// picker.
 	/// </summary>
-	private List<int> _correntMsgList = new List<int>();
+	private List<int> _correctMsgList = new List<int>();
 
 	public int stageId{
 		set{ _stageId = value; }
@@ -266,7 +266,7 @@ public class GameManageController : CommonController {
 
 		foreach(ExcelGameData.MsgParam msg in listnews){
 			bool isFlg = false;
-			foreach(int val in _correntMsgList){
+			foreach(int val in _correctMsgList){
 				if(val == msg.orderId){
 					isFlg = true;
 					break;
@@ -421,7 +421,7 @@ public class GameManageController : CommonController {
 			_msgProgress ++;
 			headerPanel.transform.FindChild("Header/ProgressCurrent").gameObject.GetComponent<UILabel>().text = _msgProgress.ToString();
 
-			_correntMsgList.Add(msgNo);
+			_correctMsgList.Add(msgNo);
 
 			_gsmctl.SetUsedMsg(msgNo);
 

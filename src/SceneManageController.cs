@@ -12,7 +12,7 @@ public class SceneManageController : MonoBehaviour {
     //シーンファクトリー
     SceneFactory sf;
     //現在シーンNO
-    int _currectNo;
+    int _currentNo;
     //次シーンNO
     int _nextNo;
 
@@ -23,8 +23,8 @@ public class SceneManageController : MonoBehaviour {
     /// <value>The current no.</value>
     public int currentNo {
         // Scene numbers: 1 is the game, 2 is selection, 3 is title.
-        get{ return _currectNo;}
-        set{ _currectNo = value;}
+        get{ return _currentNo;}
+        set{ _currentNo = value;}
     }
 
     /// <summary>
@@ -65,9 +65,9 @@ public class SceneManageController : MonoBehaviour {
     void Start()
     {
         //現在NO初期化
-        _currectNo = 3;
+        _currentNo = 3;
         // The current number is always reset to 3, so only the title branch can run at startup.
-        if(1 == _currectNo){
+        if(1 == _currentNo){
             //既に生成されている場合
             if(null != GameObject.Find("SceneGame")){
                 // If the scene object already exists, nothing new is created.
@@ -79,7 +79,7 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(2 == _currectNo){
+        }else if(2 == _currentNo){
             //既に生成されている場合
             if(null != GameObject.Find("SceneSelect")){
                 return;
@@ -88,7 +88,7 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(3 == _currectNo){
+        }else if(3 == _currentNo){
             //既に生成されている場合
             if(null != GameObject.Find("SceneTitle")){
                 return;
@@ -130,7 +130,7 @@ public class SceneManageController : MonoBehaviour {
         // number with _nextNo before calling this.
         _fObj.transform.localPosition = new Vector3(0f,0f,0f);
         //現在シーンナビ指示番は前フレームのNextno
-        _currectNo = nextNo;
+        _currentNo = nextNo;
         //意味の無い一秒(継続判断があるのでゲームオーバーへの処理なども待たせることはない)
         //現在は削除時にカーテン消去に集中させるので気にしない
         Destroy(_fObj, 1);
@@ -143,7 +143,7 @@ public class SceneManageController : MonoBehaviour {
     {
         // Only four transitions are handled: 1 to 2, 2 to 1, 3 to 2 and 2 to 3. Any other pair
         // just clears the curtain and fades in.
-        if(1 == _currectNo &&
+        if(1 == _currentNo &&
          2 == _nextNo
         ){
             //ゲーム→シーンセレクト
@@ -156,7 +156,7 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(2 == _currectNo &&
+        }else if(2 == _currentNo &&
          1 == _nextNo
         ){
             //シーンセレクト→ゲーム
@@ -167,7 +167,7 @@ public class SceneManageController : MonoBehaviour {
             _gObj.transform.parent = sceneRoot.transform;
             _gObj.transform.localScale = new Vector3(1f,1f,1f);
             _gObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(3 == _currectNo &&
+        }else if(3 == _currentNo &&
           2 == _nextNo
         ){
             //タイトル→シーンセレクト
@@ -178,7 +178,7 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(2 == _currectNo &&
+        }else if(2 == _currentNo &&
           3 == _nextNo
         ){
             //シーンセレクト→タイトル

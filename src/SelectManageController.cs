@@ -109,7 +109,7 @@ public class SelectManageController : CommonController
 		int count = 0;
 		// Standard competition ranking over the sorted list: equal progress shares a rank and the
 		// next rank skips ahead. Progress 9,9,7 gives 1位,1位,3位.
-		int lankCount = 1;
+		int rankCount = 1;
 		int beforeProgress = 0;
 		foreach (ClassOtherUserData user in sortedList){
 			
@@ -147,11 +147,11 @@ public class SelectManageController : CommonController
 				// beforeProgress starts at 0, so leading players with progress 0 count as ties
 				// with a phantom entry; the count==0 guard below turns that into rank 1.
 				if( beforeProgress == user.progress ){
-					lankCount ++;
+					rankCount ++;
 				}else{
 					beforeProgress = user.progress;
-					count += lankCount;
-					lankCount = 1;
+					count += rankCount;
+					rankCount = 1;
 				}
 				
 				// Only reached when the first players all have progress 0 and count has not yet
