@@ -340,7 +340,7 @@ public class GameManageController : CommonController {
 	public void SendSelectMsg(){
 		// Only acts while scene number 1 is current; the delayed callbacks below check the same
 		// thing, so replies that arrive after leaving are dropped.
-		if(smc.currentNo != 1) return;
+		if(smc.currentNo != GDConst.SCENE_CODE.MAIN) return;
 
 		GameObject actionObj = mainContents.transform.FindChild("MsgContents/ActionBg").gameObject;
 		string txt = actionObj.transform.FindChild("InputBg/Label").gameObject.GetComponent<UILabel>().text;
@@ -388,7 +388,7 @@ public class GameManageController : CommonController {
 
 	public void DelayRecvMsg(GameObject obj){
 		Debug.Log ("delay msg " + obj.name);
-		if(smc.currentNo != 1) return;
+		if(smc.currentNo != GDConst.SCENE_CODE.MAIN) return;
 
 		if(_stageKind == 1){
 			obj.transform.FindChild("Kidoku").gameObject.SetActive(true);
@@ -410,7 +410,7 @@ public class GameManageController : CommonController {
 
 		bool isMiss = false;
 
-		if(smc.currentNo != 1) return;
+		if(smc.currentNo != GDConst.SCENE_CODE.MAIN) return;
 
 		// A reply is correct only if it is the next one in order (progress + 1). Anything else
 		// costs a life, even a message that was correct earlier.

@@ -65,9 +65,9 @@ public class SceneManageController : MonoBehaviour {
     void Start()
     {
         //現在NO初期化
-        _currentNo = 3;
+        _currentNo = GDConst.SCENE_CODE.TITLE;
         // The current number is always reset to 3, so only the title branch can run at startup.
-        if(1 == _currentNo){
+        if(GDConst.SCENE_CODE.MAIN == _currentNo){
             //既に生成されている場合
             if(null != GameObject.Find("SceneGame")){
                 // If the scene object already exists, nothing new is created.
@@ -79,7 +79,7 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(2 == _currentNo){
+        }else if(GDConst.SCENE_CODE.SELECT == _currentNo){
             //既に生成されている場合
             if(null != GameObject.Find("SceneSelect")){
                 return;
@@ -88,7 +88,7 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(3 == _currentNo){
+        }else if(GDConst.SCENE_CODE.TITLE == _currentNo){
             //既に生成されている場合
             if(null != GameObject.Find("SceneTitle")){
                 return;
@@ -143,8 +143,8 @@ public class SceneManageController : MonoBehaviour {
     {
         // Only four transitions are handled: 1 to 2, 2 to 1, 3 to 2 and 2 to 3. Any other pair
         // just clears the curtain and fades in.
-        if(1 == _currentNo &&
-         2 == _nextNo
+        if(GDConst.SCENE_CODE.MAIN == _currentNo &&
+         GDConst.SCENE_CODE.SELECT == _nextNo
         ){
             //ゲーム→シーンセレクト
             Destroy(sceneRoot.transform.FindChild("SceneGame").gameObject);
@@ -156,8 +156,8 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(2 == _currentNo &&
-         1 == _nextNo
+        }else if(GDConst.SCENE_CODE.SELECT == _currentNo &&
+         GDConst.SCENE_CODE.MAIN == _nextNo
         ){
             //シーンセレクト→ゲーム
             Destroy(sceneRoot.transform.FindChild("SceneSelect").gameObject);
@@ -167,8 +167,8 @@ public class SceneManageController : MonoBehaviour {
             _gObj.transform.parent = sceneRoot.transform;
             _gObj.transform.localScale = new Vector3(1f,1f,1f);
             _gObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(3 == _currentNo &&
-          2 == _nextNo
+        }else if(GDConst.SCENE_CODE.TITLE == _currentNo &&
+          GDConst.SCENE_CODE.SELECT == _nextNo
         ){
             //タイトル→シーンセレクト
             Destroy(sceneRoot.transform.FindChild("SceneTitle").gameObject);
@@ -178,8 +178,8 @@ public class SceneManageController : MonoBehaviour {
             _sObj.transform.parent = sceneRoot.transform;
             _sObj.transform.localScale = new Vector3(1f,1f,1f);
             _sObj.transform.localPosition = new Vector3(0f,0f,0f);
-        }else if(2 == _currentNo &&
-          3 == _nextNo
+        }else if(GDConst.SCENE_CODE.SELECT == _currentNo &&
+          GDConst.SCENE_CODE.TITLE == _nextNo
         ){
             //シーンセレクト→タイトル
             Destroy(sceneRoot.transform.FindChild("SceneSelect").gameObject);

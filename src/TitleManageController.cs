@@ -105,7 +105,7 @@ public class TitleManageController : CommonController {
 		if(false == gdc.userData.guestInfo &&
 			true == gdc.userData.agreement){
 			//スクリーン遷移を実行
-			ExecMoveGameScene(2);
+			ExecMoveGameScene(GDConst.SCENE_CODE.SELECT);
 
 		//ゲストユーザか契約していないか
 		}else{
@@ -264,7 +264,7 @@ public class TitleManageController : CommonController {
 				// CreatePopupKiyaku allows a new one later.
 				Destroy(popupObj.transform.parent.gameObject);
 				//スクリーン遷移を実行
-				ExecMoveGameScene(2);
+				ExecMoveGameScene(GDConst.SCENE_CODE.SELECT);
 		
 			});
 		}

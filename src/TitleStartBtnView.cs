@@ -22,6 +22,6 @@ public class TitleStartBtnView : MonoBehaviour
 
 		// The tag must parse as an int: 1 for start, 2 for guest. Anything non-numeric throws, and
 		// the scene after agreement is always 2.
-		_titlemc.JudgeAgreement(int.Parse(gameObject.tag),2);
+		_titlemc.JudgeAgreement(int.Parse(gameObject.tag),GDConst.SCENE_CODE.SELECT);
 	}
 }
