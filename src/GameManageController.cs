@@ -192,7 +192,7 @@ public class GameManageController : CommonController {
 			GameObject obj = gf.CreateSelectMsg(msg.orderId);
 			obj.transform.parent = msgScrollObj.transform.FindChild("Wrap").gameObject.transform;
 			obj.transform.localScale = new Vector3(1f, 1f, 1f);
-			obj.transform.localPosition = new Vector3(0f, (float)posy, 0f);
+			obj.transform.localPosition = new Vector3(0f, posy, 0f);
 
 			obj.GetComponent<GameCenterAdjustView>().msgno = msg.orderId;
 			obj.GetComponent<UILabel>().text = msg.message;
@@ -220,7 +220,7 @@ public class GameManageController : CommonController {
 		
 		balloonObj.transform.parent = historyScrollObj.transform;
 		balloonObj.transform.localScale = new Vector3(1f, 1f, 1f);
-		balloonObj.transform.localPosition = new Vector3(-40f, (float)_msgPosY, 0f);
+		balloonObj.transform.localPosition = new Vector3(-40f, _msgPosY, 0f);
 		balloonObj.name = string.Format ("{0:D2}", _msgCount) + "_MessageBalloonTarget";
 		
 		balloonObj.transform.FindChild("RecvTime").gameObject.GetComponent<UILabel>().text = System.DateTime.Now.ToShortTimeString();
@@ -277,7 +277,7 @@ public class GameManageController : CommonController {
 			GameObject obj = gf.CreateSelectMsg(msg.orderId);
 			obj.transform.parent = objW.transform;
 			obj.transform.localScale = new Vector3(1f, 1f, 1f);
-			obj.transform.localPosition = new Vector3(0f, (float)posy, 0f);
+			obj.transform.localPosition = new Vector3(0f, posy, 0f);
 
 			obj.GetComponent<GameCenterAdjustView>().msgno = msg.orderId;
 			obj.GetComponent<UILabel>().text = msg.message;
@@ -307,14 +307,12 @@ public class GameManageController : CommonController {
 
 	public void SwitchGameDisplay(bool dire){
 		Hashtable param = new Hashtable();
-		
-		int addy = 0;
 
 		// Moves only when the state actually changes; true lowers the panel to y = -600 and false
 		// raises it to 0, so repeated calls do not restart the tween.
 		if( !_msgClosed && dire != false){
 			_msgClosed = true;
-			param.Add("y", -600 + addy);
+			param.Add("y", -600);
 			param.Add("islocal", true);
 			param.Add("time", 0.5f);
 			param.Add("oncomplete", "CompleteHandler");
@@ -325,7 +323,7 @@ public class GameManageController : CommonController {
 			iTween.MoveTo(mainContents, param);
 		}else if(_msgClosed && dire == false){
 			_msgClosed = false;
-			param.Add("y", 0 + addy);
+			param.Add("y", 0);
 			param.Add("islocal", true);
 			param.Add("time", 0.5f);
 			param.Add("oncomplete", "CompleteHandler");
@@ -361,7 +359,7 @@ public class GameManageController : CommonController {
 		balloonObj.transform.parent = historyScrollObj.transform;
 		balloonObj.transform.localScale = new Vector3(1f, 1f, 1f);
 
-		balloonObj.transform.localPosition = new Vector3(80f, (float)_msgPosY, 0f);
+		balloonObj.transform.localPosition = new Vector3(80f, _msgPosY, 0f);
 		balloonObj.name = string.Format ("{0:D2}", _msgCount) + "_MessageBalloon";
 		balloonObj.GetComponent<GameBalloonView>().msgno = selNo;
 
@@ -472,7 +470,7 @@ public class GameManageController : CommonController {
 
 		balloonObj.transform.parent = historyScrollObj.transform;
 		balloonObj.transform.localScale = new Vector3(1f, 1f, 1f);
-		balloonObj.transform.localPosition = new Vector3(-40f, (float)_msgPosY, 0f);
+		balloonObj.transform.localPosition = new Vector3(-40f, _msgPosY, 0f);
 		balloonObj.name = string.Format ("{0:D2}", _msgCount) + "_MessageBalloonTarget";
 		
 		balloonObj.transform.FindChild("RecvTime").gameObject.GetComponent<UILabel>().text = System.DateTime.Now.ToShortTimeString();

@@ -152,9 +152,9 @@ public class SaveLoadManageController : MonoBehaviour
         {
           // Any key containing "prog_" counts, and the two characters after the first five are
           // parsed as the number, e.g. "prog_07" gives 7.
-          if(_kvp.Key.ToString().Contains("prog_")){
+          if(_kvp.Key.Contains("prog_")){
               bool _value = bool.Parse(_kvp.Value.ToString());
-              string _wkStr = _kvp.Key.ToString().Substring(5,2);
+              string _wkStr = _kvp.Key.Substring(5,2);
               // A duplicate number throws here, since Dictionary.Add rejects repeated keys.
               _progs.Add(int.Parse(_wkStr),_value);
             }
