@@ -17,15 +17,15 @@ public class CommonFactory : MonoBehaviour
         // Common prefabs load from Resources under Prefabs/Common/. A missing prefab makes
         // Instantiate throw instead of returning null.
         string _prefabName = "Loading";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath + _prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
         // The clone is named without the "(Clone)" suffix so callers can find it by its prefab
         // name.
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
 
     /// <summary>
@@ -37,13 +37,13 @@ public class CommonFactory : MonoBehaviour
         // The spawn position is (1,1,1); callers are expected to reparent and reposition the
         // object.
         string _prefabName = "ConnectError";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath + _prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
 
 
@@ -56,13 +56,13 @@ public class CommonFactory : MonoBehaviour
         // This must match the prefab asset name exactly, since the path is built by string
         // concatenation.
         string _prefabName = "KiyakuConfirm";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath + _prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
 
 
@@ -74,12 +74,12 @@ public class CommonFactory : MonoBehaviour
     {
         // This is also the name the caller gets back on the instance.
         string _prefabName = "PopupLoginFailedConfirm";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath + _prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
 }

@@ -56,29 +56,29 @@ public class GameFactory : MonoBehaviour
         
         // Balloons keep the "(Clone)" name because, unlike the other factories, they are not
         // renamed.
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath+_prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
         
         // Every balloon prefab needs a "Msg" child with a UILabel.
-        _testPf.transform.FindChild("Msg").gameObject.GetComponent<UILabel>().text = str;
+        _prefabObj.transform.FindChild("Msg").gameObject.GetComponent<UILabel>().text = str;
         
         //方向による設定
         if(dire){
             // Right balloons hide the read mark and received time, so those children must exist in
             // the right-side prefabs.
-            _testPf.transform.FindChild("Kidoku").gameObject.SetActive(false);
-            _testPf.transform.FindChild("RecvTime").gameObject.SetActive(false);
+            _prefabObj.transform.FindChild("Kidoku").gameObject.SetActive(false);
+            _prefabObj.transform.FindChild("RecvTime").gameObject.SetActive(false);
         }
         
         //ミス修正の場合はラベルカラー修正
         if(miss){
             // Color takes components from 0 to 1, so 255 is clamped and the result is plain red.
-            _testPf.transform.FindChild("Msg").gameObject.GetComponent<UILabel>().color = new Color(255f,0f,0f);
+            _prefabObj.transform.FindChild("Msg").gameObject.GetComponent<UILabel>().color = new Color(255f,0f,0f);
         }
         
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// タップ時アイテム利用確認ポップ生成
@@ -88,15 +88,15 @@ public class GameFactory : MonoBehaviour
         // kindNo has no effect on the popup that is created.
         string _prefabName = "PopupUseItem";
         
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
         Resources.Load(prePath+_prefabName),
         new Vector3(1, 1, 1),
         Quaternion.identity
         );
         
-        _testPf.name = _prefabName ;
+        _prefabObj.name = _prefabName ;
         
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// 前に戻るポップ生成
@@ -105,30 +105,30 @@ public class GameFactory : MonoBehaviour
     {
         string _prefabName = "PopupBackTop";
         
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
         Resources.Load(prePath+_prefabName),
         new Vector3(1, 1, 1),
         Quaternion.identity
         );
         
-        _testPf.name = _prefabName ;
+        _prefabObj.name = _prefabName ;
         
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// 選択肢オブジェクトを生成
     /// </summary>
     public GameObject CreateSelectMsg(int order){
         string _prefabName = "SelectMsg";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath+_prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
         // The name gets an order suffix, e.g. order 2 gives "SelectMsg_2", so several choices can
         // be told apart by name.
-        _testPf.name = _prefabName + "_"+order.ToString();
+        _prefabObj.name = _prefabName + "_"+order.ToString();
 
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// ゲームオーバー画面生成
@@ -137,14 +137,14 @@ public class GameFactory : MonoBehaviour
     {
         string _prefabName = "GameOverScreen";
         
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
         Resources.Load(prePath+_prefabName),
         new Vector3(1, 1, 1),
         Quaternion.identity
         );
         
-        _testPf.name = _prefabName ;
-        return _testPf;
+        _prefabObj.name = _prefabName ;
+        return _prefabObj;
     }
     /// <summary>
     /// ゲームクリア画面生成
@@ -153,14 +153,14 @@ public class GameFactory : MonoBehaviour
     {
         string _prefabName = "GameClearScreen";
         
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
         Resources.Load(prePath+_prefabName),
         new Vector3(1, 1, 1),
         Quaternion.identity
         );
         
-        _testPf.name = _prefabName ;
-        return _testPf;
+        _prefabObj.name = _prefabName ;
+        return _prefabObj;
     }
 
     /// <summary>
@@ -168,52 +168,52 @@ public class GameFactory : MonoBehaviour
     /// </summary>
     public GameObject CreateGameBackgroundTelling(){
         string _prefabName = "BackGroundTelling";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath+_prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// ゲーム背景(town)オブジェクトを生成
     /// </summary>
     public GameObject CreateGameBackgroundTown(){
         string _prefabName = "BackGroundTown";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath+_prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// ゲーム背景(room)オブジェクトを生成
     /// </summary>
     public GameObject CreateGameBackgroundRoom(){
         string _prefabName = "BackGroundRoom";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath+_prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// ゲーム発言ラッパオブジェクトを生成
     /// </summary>
     public GameObject CreateGameMsgWrap(){
         string _prefabName = "GameMsgWrap";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath+_prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// 続行不可ポップアップ生成
@@ -222,13 +222,13 @@ public class GameFactory : MonoBehaviour
     public GameObject CreateGamePopupCanNotContinue()
     {
         string _prefabName = "PopupCanNotContinue";
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
             Resources.Load(prePath + _prefabName),
             new Vector3(1, 1, 1),
             Quaternion.identity);
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
 
 }

@@ -21,15 +21,15 @@ public class SceneFactory : MonoBehaviour
         // that GameObject.Find and FindChild look for.
         string _prefabName = sceneName;
         
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
         Resources.Load(prePath+_prefabName),
         new Vector3(1, 1, 1),
         Quaternion.identity
         );
         
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
     /// <summary>
     /// 黒いカーテンオブジェクト生成処理
@@ -51,14 +51,14 @@ public class SceneFactory : MonoBehaviour
         }
         
 
-        GameObject _testPf = (GameObject)Instantiate(
+        GameObject _prefabObj = (GameObject)Instantiate(
         Resources.Load(prePath+_prefabName),
         new Vector3(1, 1, 1),
         Quaternion.identity
         );
         
-        _testPf.name = _prefabName;
+        _prefabObj.name = _prefabName;
 
-        return _testPf;
+        return _prefabObj;
     }
 }

@@ -95,7 +95,7 @@ public class SelectManageController : CommonController
 		myProfile.GetComponent<SelectMyProfileView>().clearCount = gdc.GetStageProgressClearCount();
 		
 		// ランキングリストに対象プレイヤーを描画
-		GameObject gridHtml = obj.transform.FindChild("Popup/RankScroll/Grid").gameObject;
+		GameObject grid = obj.transform.FindChild("Popup/RankScroll/Grid").gameObject;
 		
 		// 会員なら進捗の降順に並べる
 		List<ClassOtherUserData> sortedList = new List<ClassOtherUserData>(gdc.rankList);
@@ -115,7 +115,7 @@ public class SelectManageController : CommonController
 			
 			// プレイ進捗とゲストユーザか否かでオブジェクト生成変更
 			GameObject profile = sf.CreateRankingProfile(user.progress, gdc.userData.guestInfo);
-			profile.transform.parent = gridHtml.transform;
+			profile.transform.parent = grid.transform;
 			profile.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			profile.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 
@@ -212,18 +212,18 @@ public class SelectManageController : CommonController
 		// 取得したステージリストを描画
 		foreach (ExcelGameData.StageInfo stage in stageInfoList){
 			// 基本ステージ情報
-			GameObject stageHtml = sf.CreateSelectPhone(stage.stageId);
-			stageHtml.transform.parent = grid.transform;
-			stageHtml.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-			stageHtml.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-			stageHtml.transform.FindChild("ProfileBg/Stage").gameObject.GetComponent<UILabel>().text = ("STAGE " + stage.stageId.ToString());
-			stageHtml.transform.FindChild("ProfileBg/Name").gameObject.GetComponent<UILabel>().text = stage.charaName;
+			GameObject stageObj = sf.CreateSelectPhone(stage.stageId);
+			stageObj.transform.parent = grid.transform;
+			stageObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+			stageObj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+			stageObj.transform.FindChild("ProfileBg/Stage").gameObject.GetComponent<UILabel>().text = ("STAGE " + stage.stageId.ToString());
+			stageObj.transform.FindChild("ProfileBg/Name").gameObject.GetComponent<UILabel>().text = stage.charaName;
 			// Each stage's atlas is chosen by atlasId, so a missing "Atlas/CharaAtlas_<id>"
 			// resource throws here.
 			GameObject prefab = Resources.Load("Atlas/CharaAtlas_" + stage.atlasId.ToString(), typeof(GameObject)) as GameObject;
-			stageHtml.transform.FindChild("Panel/CharaSprite").gameObject.GetComponent<UISprite>().atlas = prefab.GetComponent<UIAtlas>();
+			stageObj.transform.FindChild("Panel/CharaSprite").gameObject.GetComponent<UISprite>().atlas = prefab.GetComponent<UIAtlas>();
 			// charaId is zero-padded to two digits: charaId 5 gives "chara_05".
-			stageHtml.transform.FindChild("Panel/CharaSprite").gameObject.GetComponent<UISprite>().spriteName = "chara_" + string.Format("{0:D2}", stage.charaId);
+			stageObj.transform.FindChild("Panel/CharaSprite").gameObject.GetComponent<UISprite>().spriteName = "chara_" + string.Format("{0:D2}", stage.charaId);
 			
 			// 難易度はテキストで★で表示するようにする
 			string star = string.Empty;
@@ -233,25 +233,25 @@ public class SelectManageController : CommonController
 			{
 				star += "★";
 			}
-			stageHtml.transform.FindChild("ProfileBg/Difficulty").gameObject.GetComponent<UILabel>().text = star;
+			stageObj.transform.FindChild("ProfileBg/Difficulty").gameObject.GetComponent<UILabel>().text = star;
 			
 			// 入り口ルーティン追加
-			stageHtml.AddComponent<SelectCharaPhoneView>();
+			stageObj.AddComponent<SelectCharaPhoneView>();
 			
 			// エキスパートクラスタ以降はベースカラー変更
 			if((int)GDConst.STAGE_CODE.EXPERT <= stage.stageId ){
-				stageHtml.GetComponent<UISprite>().color = new Color(0.78f, 0.0f, 0.05f);
+				stageObj.GetComponent<UISprite>().color = new Color(0.78f, 0.0f, 0.05f);
 			}
 			
 			// ステージ到達ユーザかどうかを判定する
 			if(true == gdc.userData.progList.ContainsKey(stage.stageId)){
-				stageHtml.GetComponent<SelectCharaPhoneView>().Init(stage.stageId, true);
+				stageObj.GetComponent<SelectCharaPhoneView>().Init(stage.stageId, true);
 				// クリアステージは表示を変える
 				if(true == gdc.userData.progList[stage.stageId]){
-					stageHtml.transform.FindChild("Panel/Clear").gameObject.SetActive(true);
+					stageObj.transform.FindChild("Panel/Clear").gameObject.SetActive(true);
 				}
 			} else {
-				stageHtml.GetComponent<SelectCharaPhoneView>().Init(stage.stageId, false);
+				stageObj.GetComponent<SelectCharaPhoneView>().Init(stage.stageId, false);
 			}
 			
 		}
