@@ -38,12 +38,16 @@ builder.WebHost.ConfigureKestrel(k => k.ConfigureEndpointDefaults(lo => lo.Use(n
 {
     // A connection that begins with CONNECT becomes a TLS tunnel; any other goes on as it came.
     var input = conn.Transport.Input;
-    var buf = (await input.ReadAsync()).Buffer;
+    var read = await input.ReadAsync();
+    var buf = read.Buffer;
     var head = Encoding.Latin1.GetString(buf.ToArray());
     while (head.StartsWith("CONNECT ") && !head.Contains("\r\n\r\n"))
     {
+        // Closed before the CONNECT header ended: nothing more will come.
+        if (read.IsCompleted) { input.AdvanceTo(buf.End); return; }
         input.AdvanceTo(buf.Start, buf.End);
-        buf = (await input.ReadAsync()).Buffer;
+        read = await input.ReadAsync();
+        buf = read.Buffer;
         head = Encoding.Latin1.GetString(buf.ToArray());
     }
     if (!head.StartsWith("CONNECT "))
